@@ -51,6 +51,7 @@ public class MenuController : MonoBehaviour
 		vehicle1.GetComponent<Rotate>().enabled = true;
 		vehicle2.GetComponent<Rotate>().enabled = false;
 		vehicle3.GetComponent<Rotate>().enabled = false;						
+		vehicle4.GetComponent<Rotate>().enabled = false;
 		if (!inputCamera) 
 		{
 			inputCamera = Camera.main;
