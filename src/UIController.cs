@@ -157,7 +157,7 @@ public class UIController : MonoBehaviour {
 		// runs last, so it sees the new target and views.
 		CarObject = Instantiate(CarPrefab, startPos.transform.position, Quaternion.Euler(startPos.transform.eulerAngles)) as GameObject;
 		carCtrl = CarObject.transform.GetComponent<VehicleControl>();
-		carCtrl.gameCtroller = this;
+		carCtrl.gameController = this;
 		cameraCtrl.target = CarObject.transform;
 		cameraCtrl.cameraSwitchView[0] = CarObject.transform.FindChild("View-1");
 		cameraCtrl.cameraSwitchView[1] = CarObject.transform.FindChild("View-2");

@@ -9,7 +9,7 @@ public class VehicleControl : MonoBehaviour
 {
 	public float accel;
 	public int playerScore;
-	public UIController gameCtroller;
+	public UIController gameController;
 
 	[SerializeField] private float topSpeed = 10f;
 	[SerializeField] private float length = 4f;
@@ -26,7 +26,7 @@ public class VehicleControl : MonoBehaviour
 		RaycastHit hit;
 		if (Physics.Raycast(new Ray(transform.position, transform.forward * (step > 0 ? 1 : -1)), out hit, Mathf.Abs(step) + length / 2))
 		{
-			gameCtroller.GameOver();
+			gameController.GameOver();
 			return;
 		}
 		transform.position += transform.forward * step;

@@ -87,7 +87,7 @@ public class GameTests
 		GameObject car = Find("Vehicle-2(Clone)");
 		VehicleCamera camera = Controller.cameraCtrl;
 		Assert.Same(car, Controller.carCtrl.gameObject);
-		Assert.Same(Controller, Controller.carCtrl.gameCtroller);
+		Assert.Same(Controller, Controller.carCtrl.gameController);
 		Assert.Same(car.transform, camera.target);
 		Assert.Same(car.transform.FindChild("View-3"), camera.cameraSwitchView[2]);
 
