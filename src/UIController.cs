@@ -82,8 +82,7 @@ public class UIController : MonoBehaviour {
             }
             AudioListener.volume = volume;
             isSoundOn = (volume == 1);
-            Texture targetStexture = isSoundOn ? soundOn : soundOff;
-            soundButton.GetComponent<UITexture>().mainTexture = targetStexture;
+            soundButton.GetComponent<UITexture>().mainTexture = isSoundOn ? soundOn : soundOff;
         }
 	}
 
@@ -111,8 +110,7 @@ public class UIController : MonoBehaviour {
     {
         isSoundOn = !isSoundOn;
         AudioListener.volume = (isSoundOn ? 1 : 0);
-        Texture targetStexture = isSoundOn ? soundOn : soundOff;
-        soundButton.GetComponent<UITexture>().mainTexture = targetStexture;
+        soundButton.GetComponent<UITexture>().mainTexture = isSoundOn ? soundOn : soundOff;
         PlayerPrefs.SetString("SuperCarRally", AudioListener.volume.ToString());
     }
 
