@@ -253,7 +253,7 @@ public class UIController : MonoBehaviour {
         if (playerHighScore < carCtrl.playerScore)
         {
             playerHighScore = carCtrl.playerScore;
-            PlayerPrefs.SetInt("SuperCarRally" + "HighScore", playerHighScore);
+            PlayerPrefs.SetInt("SuperCarRallyHighScore", playerHighScore);
             MasterCenter_IOS.Instance.Leaderboard_Publish(playerHighScore);
         }
 
@@ -263,7 +263,7 @@ public class UIController : MonoBehaviour {
 
     private void GetHighScore()
     {
-        playerHighScore = PlayerPrefs.GetInt("SuperCarRally" + "HighScore");
+        playerHighScore = PlayerPrefs.GetInt("SuperCarRallyHighScore");
     }
 
     /// <summary>
