@@ -7,7 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, through the start's scenes, commands and the stand-in's frames.
+/// Each test runs one of the game's features through the start's scenes, commands and the
+/// stand-in's frames.
 /// </summary>
 public class GameTests
 {
